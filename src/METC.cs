@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.Collections.Generic;
 using System.IO.Ports;
 using System.Management;
 using System.IO;
@@ -618,5 +619,31 @@ class ProcessConnection
         // Connect throws if the scope cannot be reached.
         connectScope.Connect();
         return connectScope;
+    }
+}
+
+/// <summary>
+/// One serial port as WMI's Win32_SerialPort lists it: Name is its DeviceID and Description its
+/// Caption.
+/// </summary>
+public class COMPortInfo
+{
+    public string Name { get; set; }
+    public string Description { get; set; }
+
+    public static List<COMPortInfo> GetCOMPortsInfo()
+    {
+        List<COMPortInfo> comPortInfoList = new List<COMPortInfo>();
+        ConnectionOptions options = ProcessConnection.ProcessConnectionOptions();
+        ManagementScope connectionScope = ProcessConnection.ConnectionScope(Environment.MachineName, options, @"\root\cimv2");
+        ManagementObjectSearcher comPortSearcher = new ManagementObjectSearcher(connectionScope, new ObjectQuery("SELECT * FROM Win32_SerialPort"));
+        foreach (ManagementObject obj in comPortSearcher.Get())
+        {
+            COMPortInfo comPortInfo = new COMPortInfo();
+            comPortInfo.Name = obj["DeviceID"].ToString();
+            comPortInfo.Description = obj["Caption"].ToString();
+            comPortInfoList.Add(comPortInfo);
+        }
+        return comPortInfoList;
     }
 }
