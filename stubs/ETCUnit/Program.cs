@@ -43,6 +43,7 @@ namespace ETCUnit
             port.PortName = args[0];
             port.DataReceived += Receive;
             port.Open();
+            Console.WriteLine("ETC unit on " + args[0]);
             string line;
             while ((line = Console.ReadLine()) != null)
             {
