@@ -361,10 +361,10 @@ public class METC
                 else if (ByteComp(bytestr, bt_FRMH_PaidInfo, 2))
                 {   // Cost info after gate-out
                     // The cost is six ASCII digits in bytes 2..7. For example, "001250" gives
-                    // 1250.
+                    // 1250. Data that is not a number gives PaidInfoNA and a LastCost of 0.
                     string str = Encoding.ASCII.GetString(bytestr, 2, 6);
-                    LastCost = Convert.ToInt32(str);
-                    LastReceivedFrame = ETCStatus.PaidInfo;
+                    if (int.TryParse(str, out LastCost)) LastReceivedFrame = ETCStatus.PaidInfo;
+                    else LastReceivedFrame = ETCStatus.PaidInfoNA;
                     ret = "[PAID]";
                     if ( Event != null ) Event(this, LastReceivedFrame, LastCost);
                 }
@@ -471,11 +471,10 @@ public class METC
                 }
                 else if (ByteComp(bytestr, bt_FRMH_PaidInfoNA, 2))
                 {
-                    // This 0x02 form is also reported as PaidInfo and is parsed the same way as
-                    // the 0x01 form.
+                    // This 0x02 form is parsed the same way as the 0x01 form.
                     string str = Encoding.ASCII.GetString(bytestr, 2, 6);
-                    LastCost = Convert.ToInt32(str);
-                    LastReceivedFrame = ETCStatus.PaidInfo;
+                    if (int.TryParse(str, out LastCost)) LastReceivedFrame = ETCStatus.PaidInfo;
+                    else LastReceivedFrame = ETCStatus.PaidInfoNA;
                     ret = "[PAID]";
                     if ( Event != null ) Event(this, LastReceivedFrame, LastCost);
 

@@ -86,7 +86,11 @@ namespace METCMonitor.Tests
         [Fact]
         public void GetPaidInfoAsksForTheLastFare()
         {
+            // Paid-info frames of either form whose data is not a number.
+            line.Type("send 01 C5 2D 2D 2D 2D 2D 2D");
+            line.Type("send 02 C5 2D 2D 2D 2D 2D 2D");
             Type("paid 980", METC.ETCStatus.PaidInfo);
+            lock (events) Assert.Equal(2, events.FindAll(e => e.Key == METC.ETCStatus.PaidInfoNA && e.Value == 0).Count);
             metc.LastCost = 0;
             Assert.Equal(METC.ETCStatus.PaidInfo, metc.GetPaidInfo());
             Assert.Equal(980, metc.LastCost);
