@@ -192,11 +192,13 @@ public class METC
     /// <summary>
     /// Must run on the UI thread, because it pumps messages with DoEvents while it polls. Returns
     /// Null on success and TimeOut for any failure, including a port that will not open. The log
-    /// file is opened before the port, so it is open even when the method fails.
+    /// file is opened before the port, so it is open even when the method fails. Each line reaches
+    /// the file as it is written, so a window closed while connected keeps its log.
     /// </summary>
     public ETCStatus OpenPort(string port)
     {
         logfile = new StreamWriter("METCMonitor.log", true);
+        logfile.AutoFlush = true;
         serial.PortName = port;
         try { serial.Open(); }
         catch { return ETCStatus.TimeOut; }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using Xunit;
 
 namespace METCMonitor.Tests
@@ -10,6 +11,7 @@ namespace METCMonitor.Tests
         readonly UnitLine line;
         readonly METC metc = new METC();
         readonly List<KeyValuePair<METC.ETCStatus, int>> events = new List<KeyValuePair<METC.ETCStatus, int>>();
+        readonly long logged = File.Exists("METCMonitor.log") ? new FileInfo("METCMonitor.log").Length : 0;
 
         public METCTests()
         {
@@ -38,6 +40,7 @@ namespace METCMonitor.Tests
             Assert.Equal("ETC-1000", metc.modelName);
             Assert.Equal("2014/06/11", metc.setupDate);
             Assert.Contains(new KeyValuePair<METC.ETCStatus, int>(METC.ETCStatus.SetupDate, 0), events);
+            Assert.True(new FileInfo("METCMonitor.log").Length > logged, "the exchange is in the log while the port is open");
         }
 
         [Fact]
