@@ -292,8 +292,11 @@ namespace METCMonitor
             string name;
             // The values are quoted because the CSV loader creates untyped string columns. The
             // gate file must have 区分, 番号, 道路名 and 料金所名 headers for the lookup to match. If a code
-            // pair matches several rows, only the first row is used.
-            DataRow[] drs = dt_gatedb.Select("[区分] = '" + group.ToString() + "' and [番号] = '" + number.ToString() + "'");
+            // pair matches several rows, only the first row is used. A table that failed to load has
+            // no columns, and every code is shown as it is.
+            DataRow[] drs = new DataRow[0];
+            if (dt_gatedb.Columns.Count != 0)
+                drs = dt_gatedb.Select("[区分] = '" + group.ToString() + "' and [番号] = '" + number.ToString() + "'");
             if (drs.Length != 0)
                 name = drs[0]["道路名"].ToString() + " " + drs[0]["料金所名"].ToString();
             else
