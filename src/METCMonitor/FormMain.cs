@@ -208,7 +208,9 @@ namespace METCMonitor
         {
             FormHistory formhist = new FormHistory();
             // The device buttons are disabled during the read so a second request cannot be sent
-            // while one is in progress. Every exit path re-enables them.
+            // while one is in progress, and the connect button so the port stays open. Every exit
+            // path re-enables them.
+            btn_Connect.Enabled = false;
             btn_ShowHist.Enabled = false;
             btn_Check.Enabled = false;
             btnChkPaid.Enabled = false;
@@ -218,25 +220,27 @@ namespace METCMonitor
             this.statusStrip1.Update();
             // 履歴読込
             int n;
-            METC.ETCStatus ret;
+            METC.ETCStatus ret = METC.ETCStatus.History;
             // A HistAvail reply means a second ReadHistory call is needed to load the first
-            // record. The loop below starts as if that call returned History and reads
-            // metc.HistoryData directly.
+            // record. The loop below starts with that call's result and reads metc.HistoryData
+            // directly.
             switch (metc.ReadHistory())
             { 
                 case METC.ETCStatus.HistAvail:
-                    metc.ReadHistory();
+                    ret = metc.ReadHistory();
                     break;
                 case METC.ETCStatus.History:
                     break;
                 case METC.ETCStatus.NoHist:
                     this.statusStrip1.Items[0].Text = "履歴がありません";
+                    btn_Connect.Enabled = true;
                     btn_ShowHist.Enabled = true;
                     btn_Check.Enabled = true;
                     btnChkPaid.Enabled = true;
                     return;
                 default:
                     this.statusStrip1.Items[0].Text = "読み込みエラー";
+                    btn_Connect.Enabled = true;
                     btn_ShowHist.Enabled = true;
                     btn_Check.Enabled = true;
                     btnChkPaid.Enabled = true;
@@ -244,11 +248,10 @@ namespace METCMonitor
             }
             //複数履歴対応
             n = 1;
-            ret = METC.ETCStatus.History;
             while (true)
             {
-                // NoMore after at least one record ends the loop normally. Any status other than
-                // History or NoMore aborts and re-enables the buttons.
+                // NoMore ends the loop normally. Any status other than History or NoMore aborts and
+                // re-enables the buttons.
                 if (ret == METC.ETCStatus.NoMore)
                 {// 履歴なしの場合
                     break;
@@ -269,6 +272,7 @@ namespace METCMonitor
                 else
                 {
                     this.statusStrip1.Items[0].Text = "読み込みエラー";
+                    btn_Connect.Enabled = true;
                     btn_ShowHist.Enabled = true;
                     btn_Check.Enabled = true;
                     btnChkPaid.Enabled = true;
@@ -280,7 +284,9 @@ namespace METCMonitor
             }
             this.statusStrip1.Items[0].Text = "読み込み終了";
             formhist.ShowDialog();
+            formhist.Dispose();
             this.statusStrip1.Items[0].Text = "";
+            btn_Connect.Enabled = true;
             btn_ShowHist.Enabled = true;
             btn_Check.Enabled = true;
             btnChkPaid.Enabled = true;
@@ -314,6 +320,8 @@ namespace METCMonitor
 
         private void btnChkPaid_Click(object sender, EventArgs e)
         {
+            // As in the history list, the connect button is disabled too so the port stays open.
+            btn_Connect.Enabled = false;
             btn_ShowHist.Enabled = false;
             btn_Check.Enabled = false;
             btnChkPaid.Enabled = false;
@@ -325,18 +333,20 @@ namespace METCMonitor
                 case METC.ETCStatus.History:
                     break;
                 case METC.ETCStatus.HistAvail:
-                    // Unlike the history list, this result is kept, so only a History reply at the
+                    // As in the history list, this result is kept, so only a History reply at the
                     // check below fills the route labels.
                     ret1 = metc.ReadHistory(); ;
                     break;
                 case METC.ETCStatus.NoHist:
                     this.statusStrip1.Items[0].Text = "履歴がありません";
+                    btn_Connect.Enabled = true;
                     btn_ShowHist.Enabled = true;
                     btn_Check.Enabled = true;
                     btnChkPaid.Enabled = true;
                     return;
                 default:
                     this.statusStrip1.Items[0].Text = "読み込みエラー";
+                    btn_Connect.Enabled = true;
                     btn_ShowHist.Enabled = true;
                     btn_Check.Enabled = true;
                     btnChkPaid.Enabled = true;
@@ -351,6 +361,7 @@ namespace METCMonitor
                 this.lbDisp.Text = metc.HistoryData.cost.ToString() + "円";
                 this.statusStrip1.Items[0].Text = "";
             }
+            btn_Connect.Enabled = true;
             btn_ShowHist.Enabled = true;
             btn_Check.Enabled = true;
             btnChkPaid.Enabled = true;
