@@ -50,7 +50,7 @@ public class METC
     /// val carries the cost for PaidInfo and the first two header bytes for UnKnownMessage. Every
     /// other status passes 0.
     /// </summary>
-    public delegate void METCEventHandler(object sender, ETCStatus f, int val);
+    public delegate void METCEventHandler(object sender, ETCStatus status, int val);
     public event METCEventHandler Event;
 
     public string machineID;
@@ -184,7 +184,7 @@ public class METC
         // Ticks once a second to count down timeout. A wait that starts at 3 can end after a
         // little over 2 seconds, because the first tick may come at any moment.
         timer = new System.Timers.Timer(1000);
-        timer.Elapsed += new System.Timers.ElapsedEventHandler(timer1_Tick);
+        timer.Elapsed += new System.Timers.ElapsedEventHandler(timer_Elapsed);
     }
 
     public bool IsOpen { get { return serial.IsOpen; } }
@@ -275,7 +275,7 @@ public class METC
         logfile.Close();
     }
 
-    private void timer1_Tick(object sender, EventArgs e)
+    private void timer_Elapsed(object sender, EventArgs e)
     {
         if ( timeout > 0 ) timeout--;
     }
@@ -311,7 +311,7 @@ public class METC
 
             // For debug.
             string hex = "";
-            string ret = "";
+            string tag = "";
             for (int i = 0; i < p; i++) hex += bytestr[i].ToString("x2") + " ";
 
             if (bytestr[0] == 0x01)  // 64 FRAME
@@ -321,43 +321,43 @@ public class METC
                 if (ByteComp(bytestr, bt_MES_Permit, 5))
                 {   // Permit
                     LastReceivedFrame = ETCStatus.Permit;
-                    ret = "[PRMT]";
+                    tag = "[PRMT]";
 
                 }
                 else if (ByteComp(bytestr, bt_MES_CardError, 5))
                 {   // Wrong card
                     LastReceivedFrame = ETCStatus.CardError;
-                    ret = "[CERR]";
+                    tag = "[CERR]";
                     if ( Event != null ) Event(this, LastReceivedFrame, 0);
                 }
                 else if (ByteComp(bytestr, bt_MES_Error05, 5))
                 {   // error 05
                     LastReceivedFrame = ETCStatus.Error05;
-                    ret = "[ERR5]";
+                    tag = "[ERR5]";
                     if ( Event != null ) Event(this, LastReceivedFrame, 0);
                 }
                 else if (ByteComp(bytestr, bt_MES_CardInsert, 5))
                 {   // Card Insert
                     LastReceivedFrame = ETCStatus.CardInsert;
-                    ret = "[CINS]";
+                    tag = "[CINS]";
                     if ( Event != null ) Event(this, LastReceivedFrame, 0);
                 }
                 else if (ByteComp(bytestr, bt_MES_CardRemove, 5))
                 {   // Card Removed
                     LastReceivedFrame = ETCStatus.CardRemove;
-                    ret = "[CREM]";
+                    tag = "[CREM]";
                     if ( Event != null ) Event(this, LastReceivedFrame, 0);
                 }
                 else if (ByteComp(bytestr, bt_MES_GateOut, 5))
                 {   // Gate Out
                     LastReceivedFrame = ETCStatus.GateOut;
-                    ret = "[GOUT]";
+                    tag = "[GOUT]";
                     if ( Event != null ) Event(this, LastReceivedFrame, 0);
                 }
                 else if (ByteComp(bytestr, bt_MES_GateIn, 5))
                 {   // Gate In
                     LastReceivedFrame = ETCStatus.GateIn;
-                    ret = "[GTIN]";
+                    tag = "[GTIN]";
                     if ( Event != null ) Event(this, LastReceivedFrame,0);
                 }
                 else if (ByteComp(bytestr, bt_FRMH_PaidInfo, 2))
@@ -367,13 +367,13 @@ public class METC
                     string str = Encoding.ASCII.GetString(bytestr, 2, 6);
                     if (int.TryParse(str, out LastCost)) LastReceivedFrame = ETCStatus.PaidInfo;
                     else LastReceivedFrame = ETCStatus.PaidInfoNA;
-                    ret = "[PAID]";
+                    tag = "[PAID]";
                     if ( Event != null ) Event(this, LastReceivedFrame, LastCost);
                 }
                 else
                 {   // Others
                     LastReceivedFrame = ETCStatus.UnKnownMessage;
-                    ret = "[????]";
+                    tag = "[????]";
                     // The two header bytes are packed into val. For example, 0xC6 0x31 gives
                     // 0xC631 = 50737.
                     if ( Event != null ) Event(this, LastReceivedFrame, (bytestr[1] << 8) + bytestr[2]);
@@ -393,21 +393,21 @@ public class METC
                     for (int i = 2; i < 10; i++) mid += bytestr[i].ToString("X2");
                     machineID = mid.Substring(0, 4) + "-" + mid.Substring(4, 7) + "-" + mid.Substring(11, 5);
                     LastReceivedFrame = ETCStatus.MachineID;
-                    ret = "[MAID]";
+                    tag = "[MAID]";
                 }
                 else if (ByteComp(bytestr, bt_FRMH_ClassID, 2))
                 {   // ClassID
                     classID = "";
                     for (int i = 2; i < 6; i++) classID += ((char)(bytestr[i])).ToString();
                     LastReceivedFrame = ETCStatus.ClassID;
-                    ret = "[CLID]";
+                    tag = "[CLID]";
                 }
                 else if (ByteComp(bytestr, bt_FRMH_ModelName, 2))
                 {   // ModelName
                     modelName = "";
                     for (int i = 2; i < 10; i++) modelName += ((char)(bytestr[i])).ToString();
                     LastReceivedFrame = ETCStatus.ModelName;
-                    ret = "[NAME]";
+                    tag = "[NAME]";
                 }
                 else if (ByteComp(bytestr, bt_FRMH_SetUpDate, 2))
                 {   // Setup date
@@ -417,7 +417,7 @@ public class METC
                     // "2014/06/11". Only the first four bytes reach the string.
                     setupDate = sid.Substring(0, 4) + "/" + sid.Substring(4, 2) + "/" + sid.Substring(6, 2);
                     LastReceivedFrame = ETCStatus.SetupDate;
-                    ret = "[SDTE]";
+                    tag = "[SDTE]";
                 }
                 else if (ByteComp(bytestr, bt_FRMH_History, 2))
                 {   // Log
@@ -436,39 +436,39 @@ public class METC
                     HistoryData.VehicleType = (ETCHistoryData.ETCVehicleType)Convert.ToInt32(hist.Substring(32, 3));
                     HistoryData.cost = Convert.ToInt32(hist.Substring(35, 6));
                     LastReceivedFrame = ETCStatus.History;
-                    ret = "[HIST]";
+                    tag = "[HIST]";
                 }
                 else if (ByteComp(bytestr, bt_RES_HistAvail, 5))
                 {   // History Available
                     LastReceivedFrame = ETCStatus.HistAvail;
-                    ret = "[HAVL]";
+                    tag = "[HAVL]";
                 }
                 else if (ByteComp(bytestr, bt_RES_NoMore, 5))
                 {   // No more history
                     LastReceivedFrame = ETCStatus.NoMore;
-                    ret = "[NOMO]";
+                    tag = "[NOMO]";
                 }
                 else if (ByteComp(bytestr, bt_RES_NoHist, 5))
                 {   // No history
                     LastReceivedFrame = ETCStatus.NoHist;
-                    ret = "[NHIS]";
+                    tag = "[NHIS]";
                 }
                 else if (ByteComp(bytestr, bt_RES_CardNG, 5))
                 {   // No card on gate
                     LastReceivedFrame = ETCStatus.NoCard;
-                    ret = "[NOCD]";
+                    tag = "[NOCD]";
                     if ( Event != null ) Event(this, LastReceivedFrame, 0);
                 }
                 else if (ByteComp(bytestr, bt_RES_CardOK, 5))
                 {   // Card on gate
                     LastReceivedFrame = ETCStatus.OnCard;
-                    ret = "[ONCD]";
+                    tag = "[ONCD]";
                     if ( Event != null ) Event(this, LastReceivedFrame, 0);
                 }
                 else if (ByteComp(bytestr, bt_MES_CmdError, 5))
                 {   // Command error
                     LastReceivedFrame = ETCStatus.CmdError;
-                    ret = "[UNKN]";
+                    tag = "[UNKN]";
                     if ( Event != null ) Event(this, LastReceivedFrame, 0);
                 }
                 else if (ByteComp(bytestr, bt_FRMH_PaidInfoNA, 2))
@@ -477,7 +477,7 @@ public class METC
                     string str = Encoding.ASCII.GetString(bytestr, 2, 6);
                     if (int.TryParse(str, out LastCost)) LastReceivedFrame = ETCStatus.PaidInfo;
                     else LastReceivedFrame = ETCStatus.PaidInfoNA;
-                    ret = "[PAID]";
+                    tag = "[PAID]";
                     if ( Event != null ) Event(this, LastReceivedFrame, LastCost);
 
                 }
@@ -487,17 +487,17 @@ public class METC
                 if (ByteComp(bytestr, bt_RES_HeartBeat, 2))
                 {   // Heart Beat "U"
                     LastReceivedFrame = ETCStatus.HeartBeat;
-                    ret = "[HART]";
+                    tag = "[HART]";
                 }
                 else if (ByteComp(bytestr, bt_RES_CommOK, 2))
                 {   // Comm Ok
                     LastReceivedFrame = ETCStatus.CommOK;
-                    ret = "[COOK]";
+                    tag = "[COOK]";
                 }
             }
             // Each frame is logged with its tag and raw hex bytes. Frames that match nothing keep
             // an empty tag.
-            logfile.WriteLine(DateTime.Now.ToString("HH:mm:ss.fff") + " " + ret + " " + hex);
+            logfile.WriteLine(DateTime.Now.ToString("HH:mm:ss.fff") + " " + tag + " " + hex);
         }
     }
 

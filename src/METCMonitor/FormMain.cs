@@ -65,24 +65,24 @@ namespace METCMonitor
             }
         }
 
-        private delegate void metc_eventdelegate(METC.ETCStatus f, int val);
+        private delegate void metc_eventdelegate(METC.ETCStatus status, int val);
         
-        private void metc_Event(object sender, METC.ETCStatus f, int val)
+        private void metc_Event(object sender, METC.ETCStatus status, int val)
         {
             // Only calls arriving off the UI thread are marshalled to PutEventMessage. Invoke
             // blocks the serial side until the labels are updated.
             if (this.InvokeRequired)
-                this.Invoke(new metc_eventdelegate(PutEventMessage), f, val);
+                this.Invoke(new metc_eventdelegate(PutEventMessage), status, val);
         }
 
-        private void PutEventMessage(METC.ETCStatus f, int val)
+        private void PutEventMessage(METC.ETCStatus status, int val)
         {
             // All three display labels are cleared first, so a fare route shown earlier does not
             // stay next to a new event.
             lbDisp.Text = "";
             lbFrom.Text = "";
             lbTo.Text = "";
-            switch (f)
+            switch (status)
             {
                 case METC.ETCStatus.UnKnownMessage: // 状態取得応答で未知コードを受信
                     // The value packs two codes: high byte first, low byte second. For example,
@@ -326,16 +326,16 @@ namespace METCMonitor
             btn_Check.Enabled = false;
             btnChkPaid.Enabled = false;
             // 履歴読込
-            METC.ETCStatus ret1;
-            ret1 = metc.ReadHistory();
-            switch (ret1)
+            METC.ETCStatus ret;
+            ret = metc.ReadHistory();
+            switch (ret)
             {
                 case METC.ETCStatus.History:
                     break;
                 case METC.ETCStatus.HistAvail:
                     // As in the history list, this result is kept, so only a History reply at the
                     // check below fills the route labels.
-                    ret1 = metc.ReadHistory(); ;
+                    ret = metc.ReadHistory(); ;
                     break;
                 case METC.ETCStatus.NoHist:
                     this.statusStrip1.Items[0].Text = "履歴がありません";
@@ -352,7 +352,7 @@ namespace METCMonitor
                     btnChkPaid.Enabled = true;
                     return;
             }
-            if (ret1 == METC.ETCStatus.History)
+            if (ret == METC.ETCStatus.History)
             {// 履歴ありの場合
                 // Full-width spaces align the gate names after the single-character 自 and 至
                 // prefixes.

@@ -117,15 +117,15 @@ namespace ETCUnit
         /// </summary>
         static void SendRecord(int index)
         {
-            string[] f = records[index].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] fields = records[index].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             char[] hist = new string('0', 46).ToCharArray();
-            Put(hist, 4, int.Parse(f[0]).ToString("D2"));
-            Put(hist, 6, int.Parse(f[1]).ToString("D3"));
-            Put(hist, 13, int.Parse(f[2]).ToString("D2"));
-            Put(hist, 15, int.Parse(f[3]).ToString("D3"));
-            Put(hist, 18, f[4]);
-            Put(hist, 32, int.Parse(f[5]).ToString("D3"));
-            Put(hist, 35, int.Parse(f[6]).ToString("D6"));
+            Put(hist, 4, int.Parse(fields[0]).ToString("D2"));
+            Put(hist, 6, int.Parse(fields[1]).ToString("D3"));
+            Put(hist, 13, int.Parse(fields[2]).ToString("D2"));
+            Put(hist, 15, int.Parse(fields[3]).ToString("D3"));
+            Put(hist, 18, fields[4]);
+            Put(hist, 32, int.Parse(fields[5]).ToString("D3"));
+            Put(hist, 35, int.Parse(fields[6]).ToString("D6"));
             Send("02E5" + Hex(new string(hist)));
         }
 

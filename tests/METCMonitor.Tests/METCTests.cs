@@ -16,7 +16,7 @@ namespace METCMonitor.Tests
         public METCTests()
         {
             line = new UnitLine(UnitLine.SampleUnit);
-            metc.Event += (sender, f, val) => { lock (events) events.Add(new KeyValuePair<METC.ETCStatus, int>(f, val)); };
+            metc.Event += (sender, status, val) => { lock (events) events.Add(new KeyValuePair<METC.ETCStatus, int>(status, val)); };
             Assert.Equal(METC.ETCStatus.Null, metc.OpenPort(line.Host));
         }
 
