@@ -203,7 +203,7 @@ public class METC
         try { serial.Open(); }
         catch { return ETCStatus.TimeOut; }
         // Send CommOpen
-        serial.Write(bt_CMD_CommOpen, 0, 2);
+        serial.Write(bt_CMD_CommOpen, 0, bt_CMD_CommOpen.Length);
         // Start 1-sec timer
         timer.Enabled = true;
         // LinkUP is set only when a 0x01 message arrives. A CommOK reply alone does not end this
@@ -218,7 +218,7 @@ public class METC
         }
 
         // Send machineID request
-        serial.Write(bt_CMD_MachineID, 0, 6);
+        serial.Write(bt_CMD_MachineID, 0, bt_CMD_MachineID.Length);
         timeout = 3;
         
         // Wait for machineID
@@ -230,7 +230,7 @@ public class METC
         if ( Event != null ) Event(this, ETCStatus.MachineID, 0);
 
         // Send ClassID request
-        serial.Write(bt_CMD_ClassID, 0, 6);
+        serial.Write(bt_CMD_ClassID, 0, bt_CMD_ClassID.Length);
         timeout = 3;
         // Wait for classID
         while (LastReceivedFrame != ETCStatus.ClassID)
@@ -241,7 +241,7 @@ public class METC
         if ( Event != null ) Event(this, ETCStatus.ClassID, 0);
 
         // Send ModelName request
-        serial.Write(bt_CMD_ModelName, 0, 6);
+        serial.Write(bt_CMD_ModelName, 0, bt_CMD_ModelName.Length);
         timeout = 3;
         
         // Wait for modelName
@@ -253,7 +253,7 @@ public class METC
         if ( Event != null ) Event(this, ETCStatus.ModelName, 0);
 
         // Send Setup date.
-        serial.Write(bt_CMD_SetUpDate, 0, 6);
+        serial.Write(bt_CMD_SetUpDate, 0, bt_CMD_SetUpDate.Length);
         timeout = 3;
 
         // Wait for date with timeout.
@@ -302,7 +302,7 @@ public class METC
                     bytestr[p++] = (byte)d;
                     // A frame longer than 64 bytes resets the buffer and raises FrameError. The
                     // rest of the frame is still read until 0x0D arrives.
-                    if (p >= 64) { p = 0; if ( Event != null ) Event( this, ETCStatus.FrameError, 0); }
+                    if (p >= bytestr.Length) { p = 0; if ( Event != null ) Event( this, ETCStatus.FrameError, 0); }
                 }
             }
             catch { if (  Event != null ) Event(this, ETCStatus.TimeOut, 0); return; }
@@ -520,7 +520,7 @@ public class METC
         // The reset to Null is what lets the loop detect a new frame. Without it, the status left
         // by an earlier frame would end the wait at once.
         LastReceivedFrame = ETCStatus.Null;
-        serial.Write(bt_CMD_ReadHist, 0, 6);
+        serial.Write(bt_CMD_ReadHist, 0, bt_CMD_ReadHist.Length);
         timeout = 3;
 
         while (LastReceivedFrame == ETCStatus.Null)
@@ -534,7 +534,7 @@ public class METC
     public ETCStatus CardCheck()
     {
         LastReceivedFrame = ETCStatus.Null;
-        serial.Write(bt_CMD_CheckCard, 0, 6);
+        serial.Write(bt_CMD_CheckCard, 0, bt_CMD_CheckCard.Length);
         timeout = 3;
         while (LastReceivedFrame == ETCStatus.Null)
         {
@@ -547,7 +547,7 @@ public class METC
     public ETCStatus ReadNext()
     {
         LastReceivedFrame = ETCStatus.Null;
-        serial.Write(bt_CMD_ReadNext, 0, 6);
+        serial.Write(bt_CMD_ReadNext, 0, bt_CMD_ReadNext.Length);
         timeout = 3;
         while (LastReceivedFrame == ETCStatus.Null)
         {
@@ -560,7 +560,7 @@ public class METC
     public ETCStatus GetPaidInfo()
     {
         LastReceivedFrame = ETCStatus.Null;
-        serial.Write(bt_CMD_GetPaidInfo, 0, 6);
+        serial.Write(bt_CMD_GetPaidInfo, 0, bt_CMD_GetPaidInfo.Length);
         timeout = 3;
         while (LastReceivedFrame == ETCStatus.Null)
         {
