@@ -387,7 +387,7 @@ public class METC
             {
                 if (ByteComp(bytestr, bt_FRMH_MachineID, 2))
                 {   // MachineID
-                    string mid = ""; ;
+                    string mid = "";
                     // Bytes 2..9 give 16 hex digits, split 4-7-5. For example, 0123456789ABCDEF
                     // becomes "0123-456789A-BCDEF".
                     for (int i = 2; i < 10; i++) mid += bytestr[i].ToString("X2");
@@ -398,14 +398,14 @@ public class METC
                 else if (ByteComp(bytestr, bt_FRMH_ClassID, 2))
                 {   // ClassID
                     classID = "";
-                    for (int i = 2; i < 6; i++) classID += ((char)(bytestr[i])).ToString();
+                    for (int i = 2; i < 6; i++) classID += (char)bytestr[i];
                     LastReceivedFrame = ETCStatus.ClassID;
                     tag = "[CLID]";
                 }
                 else if (ByteComp(bytestr, bt_FRMH_ModelName, 2))
                 {   // ModelName
                     modelName = "";
-                    for (int i = 2; i < 10; i++) modelName += ((char)(bytestr[i])).ToString();
+                    for (int i = 2; i < 10; i++) modelName += (char)bytestr[i];
                     LastReceivedFrame = ETCStatus.ModelName;
                     tag = "[NAME]";
                 }
@@ -425,7 +425,7 @@ public class METC
                     // Bytes 2..47 become a 46-character string. The fields are read at fixed
                     // offsets: gates at 4..8 and 13..17, the time as yyyyMMddHHmmss at 18..31, the
                     // vehicle class at 32..34 and the cost at 35..40.
-                    for (int i = 2; i < 48; i++) hist += ((char)(bytestr[i])).ToString();
+                    for (int i = 2; i < 48; i++) hist += (char)bytestr[i];
                     HistoryData.inGateGroup = Convert.ToInt32(hist.Substring(4,2));
                     HistoryData.inGateNumber = Convert.ToInt32(hist.Substring(6,3));
                     HistoryData.outGateGroup = Convert.ToInt32(hist.Substring(13,2));

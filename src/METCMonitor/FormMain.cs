@@ -335,7 +335,7 @@ namespace METCMonitor
                 case METC.ETCStatus.HistAvail:
                     // As in the history list, this result is kept, so only a History reply at the
                     // check below fills the route labels.
-                    ret = metc.ReadHistory(); ;
+                    ret = metc.ReadHistory();
                     break;
                 case METC.ETCStatus.NoHist:
                     this.statusStrip1.Items[0].Text = "履歴がありません";
