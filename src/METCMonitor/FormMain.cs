@@ -219,7 +219,6 @@ namespace METCMonitor
             // again.
             this.statusStrip1.Update();
             // 履歴読込
-            int n;
             METC.ETCStatus ret = METC.ETCStatus.History;
             // A HistAvail reply means a second ReadHistory call is needed to load the first
             // record. The loop below starts with that call's result and reads metc.HistoryData
@@ -247,7 +246,7 @@ namespace METCMonitor
                     return;
             }
             //複数履歴対応
-            n = 1;
+            int n = 1;
             while (true)
             {
                 // NoMore ends the loop normally. Any status other than History or NoMore aborts and
@@ -326,8 +325,7 @@ namespace METCMonitor
             btn_Check.Enabled = false;
             btnChkPaid.Enabled = false;
             // 履歴読込
-            METC.ETCStatus ret;
-            ret = metc.ReadHistory();
+            METC.ETCStatus ret = metc.ReadHistory();
             switch (ret)
             {
                 case METC.ETCStatus.History:
