@@ -72,7 +72,7 @@ namespace METCMonitor.Tests
                 Assert.Equal("至\u3000\u3000東名高速 東京", ((Label)Field(form, "lbTo")).Text);
                 Assert.Equal("1850円", ((Label)Field(form, "lbDisp")).Text);
                 // A gate table that failed to load, as FormMain_Load leaves it, gives the codes.
-                typeof(FormMain).GetField("dt_gatedb", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, new DataTable());
+                ((DataTable)Field(form, "dt_gatedb")).Reset();
                 Call(form, "btnChkPaid_Click", null, EventArgs.Empty);
                 Assert.Equal("至\u3000\u30001-101", ((Label)Field(form, "lbTo")).Text);
 
